@@ -172,6 +172,7 @@ public class GameController : MonoBehaviour {
         else
         {
             //new layout or windows for game failed screen.
+            gameOver = true;
             img1.gameObject.SetActive(true);
             text1.text = "Game Over!! \n All life lost!!";
             btn1.gameObject.SetActive(true);
@@ -296,7 +297,10 @@ public class GameController : MonoBehaviour {
         };
 
         if (Advertisement.IsReady(zone))
+        {
             Advertisement.Show(zone, options);
+            StartCoroutine(WaitForAd());
+        }
     }
 
     void AdCallbackhandler(ShowResult result)
