@@ -56,10 +56,11 @@ namespace UnityEngine
             }
             // Until none is left, so that the Start of an object that a Start activated runs before any
             // Update.
-            for (var b = behaviours().FirstOrDefault(m => !m.started); b != null; b = behaviours().FirstOrDefault(m => !m.started))
+            MonoBehaviour starting;
+            while ((starting = behaviours().FirstOrDefault(m => !m.started)) != null)
             {
-                b.started = true;
-                call(b, "Start");
+                starting.started = true;
+                call(starting, "Start");
             }
             foreach (var b in behaviours().ToList())
             {

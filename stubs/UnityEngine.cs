@@ -15,9 +15,9 @@ namespace UnityEngine
 
         public static void Destroy(GameObject obj)
         {
+            obj.SetActive(false);
             obj.destroyed = true;
             Engine.objects.Remove(obj);
-            Engine.routines.RemoveAll(r => r.owner.gameObject == obj);
         }
     }
 
