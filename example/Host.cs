@@ -22,6 +22,8 @@ public static class Host
     // Every UI element in build order, with the panel that holds it, if any.
     static readonly List<(Behaviour element, GameObject panel)> ui = new List<(Behaviour, GameObject)>();
 
+    static GameObject activeBall => level?.ballSets.FirstOrDefault(b => b.activeSelf);
+
     public static void Main()
     {
         start();
@@ -82,7 +84,7 @@ public static class Host
                 CrossPlatformInputManager.SetAxis("Vertical", float.Parse(words[2]));
                 break;
             case "touch":
-                var ball = level?.ballSets.FirstOrDefault(b => b.activeSelf);
+                var ball = activeBall;
                 var target = Engine.objects.FirstOrDefault(o => o.CompareTag(words[1]));
                 if (ball == null || target == null)
                 {
@@ -139,7 +141,7 @@ public static class Host
         var s = new StringBuilder();
         var music = level?.GetComponent<AudioSource>();
         s.AppendLine("Scene " + SceneManager.GetActiveScene().buildIndex + ", time scale " + Time.timeScale + ", music " + (music == null ? "none" : music.isPlaying ? "playing" : "paused"));
-        var ball = level?.ballSets.FirstOrDefault(b => b.activeSelf);
+        var ball = activeBall;
         if (ball != null)
         {
             s.AppendLine("Ball speed " + ball.GetComponent<Rigidbody>().velocity.magnitude.ToString("0.##") + ", rolling pitch " + ball.GetComponent<AudioSource>().pitch.ToString("0.##"));

@@ -32,13 +32,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Starts the game afresh: no objects, time scale 1, and scene 0 loaded by the next frame.
+        /// Starts the game afresh: time scale 1, and scene 0 loaded by the next frame, which ends every
+        /// earlier object, coroutine and load.
         /// </summary>
         public static void boot()
         {
-            objects.Clear();
-            routines.Clear();
-            loading = null;
             quit = false;
             activeScene = -1;
             pendingScene = 0;
