@@ -126,17 +126,16 @@ public class GameController : MonoBehaviour {
         else
         {
             text1.text = "Level Completed.  \n \n Next Level Unlocked \n \n Next Level Loading...";
-            // The unlock is written only after this 5 s wait, so leaving the scene during it keeps
-            // the next level locked.
-            yield return new WaitForSeconds(5f);
             int nextLevel = currentSceneIndex + 1;
+            // Saved as the text says it, so leaving the scene during the 5 s wait keeps the unlock.
+            // MainMenuController compares this value with "unlock" exactly.
+            PlayerPrefs.SetString("unlockLevel" + nextLevel, "unlock");
+            yield return new WaitForSeconds(5f);
             img2.gameObject.SetActive(true);
             text2.text = "Play\nLevel : " + nextLevel;
             btn3.gameObject.SetActive(true);
             btn4.gameObject.SetActive(true);
             btn5.gameObject.SetActive(true);
-            // MainMenuController compares this value with "unlock" exactly.
-            PlayerPrefs.SetString("unlockLevel" + nextLevel, "unlock");
 
             // Shown only if already loaded. The interstitial is requested only in Start, so at
             // most one is shown per scene load.

@@ -193,12 +193,12 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void LeavingDuringTheWinWaitKeepsTheNextLevelLocked()
+    public void LeavingDuringTheWinWaitKeepsTheNextLevelUnlocked()
     {
         play(1);
         run("touch GoldCoin", "wait 2", "click loadMainMenu", "wait 6");
-        Assert.Equal("", PlayerPrefs.GetString("unlockLevel2"));
-        Assert.False(Host.menu.btn2.interactable);
+        Assert.Equal("unlock", PlayerPrefs.GetString("unlockLevel2"));
+        Assert.True(Host.menu.btn2.interactable);
     }
 
     [Fact]
