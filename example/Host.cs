@@ -54,6 +54,7 @@ public static class Host
             Engine.scenes.Add(buildLevel);
         }
         MobileAds.initialized = false;
+        BannerView.all.Clear();
         Advertisement.initialized = false;
         Advertisement.playing = null;
         CrossPlatformInputManager.axes.Clear();
@@ -141,6 +142,7 @@ public static class Host
         var s = new StringBuilder();
         var music = level?.GetComponent<AudioSource>();
         s.AppendLine("Scene " + SceneManager.GetActiveScene().buildIndex + ", time scale " + Time.timeScale + ", music " + (music == null ? "none" : music.isPlaying ? "playing" : "paused"));
+        s.AppendLine("Banners on screen " + BannerView.all.Count(b => b.IsLoaded()));
         var ball = activeBall;
         if (ball != null)
         {

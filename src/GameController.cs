@@ -220,6 +220,23 @@ public class GameController : MonoBehaviour {
         Application.Quit();
     }
 
+    /// <summary>
+    /// The ads outlive the scene, and the next level's controller starts with none, so they are
+    /// destroyed when this level unloads.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (this.interstitial != null)
+        {
+            this.interstitial.Destroy();
+        }
+
+        if (bannerView != null)
+        {
+            bannerView.Destroy();
+        }
+    }
+
     public void pauseGame()
     {
         pauseImg.gameObject.SetActive(true);

@@ -100,6 +100,11 @@ namespace UnityEngine
             foreach (var o in objects)
             {
                 o.destroyed = true;
+                // As Unity does for an unloaded scene's objects that had woken.
+                foreach (var b in o.components.OfType<MonoBehaviour>().Where(b => b.awoken))
+                {
+                    call(b, "OnDestroy");
+                }
             }
             objects.Clear();
             routines.Clear();

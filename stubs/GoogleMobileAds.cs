@@ -2,6 +2,7 @@
 // here: an ad loads at once when the SDK is initialised and fails to load otherwise, and showing one
 // raises its opening and closing events.
 using System;
+using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
 {
@@ -77,8 +78,12 @@ namespace GoogleMobileAds.Api
 
     public class BannerView : Ad
     {
+        // Every banner made: a loaded one stays on screen, across scene loads, until it is destroyed.
+        internal static readonly List<BannerView> all = new List<BannerView>();
+
         public BannerView(string adUnitId, AdSize size, AdPosition position)
         {
+            all.Add(this);
         }
     }
 }

@@ -232,9 +232,11 @@ public class GameTests : IDisposable
         run("touch ground", "click playCurrentLevel");
         Assert.Equal(3, scene);
         Assert.True(game.ballSets[0].activeSelf);
+        Assert.Contains("Banners on screen 1", Host.screen());
         run("click loadMainMenu");
         Assert.Equal(0, scene);
         Assert.NotNull(Host.menu);
+        Assert.Contains("Banners on screen 0", Host.screen());
     }
 
     [Fact]
