@@ -16,7 +16,7 @@ public class GameController : MonoBehaviour {
     public Image img1, img2, queryImage, pauseImg;
     public Text text1, text2, text3, text4;
     int currentSceneIndex;
-    int totalSceneCount;
+    int lastSceneIndex;
     bool instantiateProcess;
     public Image[] ballIcons;
     public Button btn1, btn2, btn3, btn4, btn5;
@@ -47,7 +47,7 @@ public class GameController : MonoBehaviour {
         // This is the highest build index. A level is the last one when its index equals this
         // value, and index 0 is the main menu. Example: 16 scenes in the build gives 15, so level
         // 15 is last.
-        totalSceneCount = SceneManager.sceneCountInBuildSettings - 1;   //count minus 1
+        lastSceneIndex = SceneManager.sceneCountInBuildSettings - 1;   //count minus 1
         // Gates Update so that each win or crash coroutine starts only once. The coroutines clear
         // it before their first yield.
         instantiateProcess = true;
@@ -119,7 +119,7 @@ public class GameController : MonoBehaviour {
         img1.gameObject.SetActive(true);
 
         // On the last level no next-level buttons, unlock or interstitial follow.
-        if (currentSceneIndex == totalSceneCount)
+        if (currentSceneIndex == lastSceneIndex)
         {
             text1.text = "Game Over \n \n Congratulations!! \n \n You Have Completed All Stages";
         }
