@@ -278,8 +278,7 @@ public class GameController : MonoBehaviour {
         {
             secText = "0" + sec;
         }
-        string str = minText + ":" + secText;
-        return str;
+        return minText + ":" + secText;
     }
     
     /// <summary>
